@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Mirivio.Business;
+using Mirivio.Business.Db;
+using Mirivio.Forms;
+using Mirivio.Start;
+
+namespace ZendeLor
+{
+		/// <summary>
+		/// Startup entry: chooses the newer loader or the older main window.
+		/// </summary>
+		internal static class Program
+		{
+				[STAThread]
+				public static void Main(string[] args)
+				{
+						var ser = Serialize.Load(false, false);
+						// Introduction of the newer interface is shown once; the flag is saved so
+						// it is skipped later.
+						if (ser != null && !ser.NewMainWindow)
+						{
+							using (NewUIForm form = new NewUIForm())
+								form.ShowDialog();
+							ser.NewMainWindow = true;
+							ser.Save();
+						}
+
+						string noParam = Path.Combine(Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath),
+							"Older UI.txt");
+
+						// Placing this file beside the executable switches startup to the older
+						// interface.
+						if (!File.Exists(noParam))
+						{
+							// the new startup code
+							Loader loader = new Loader();
+							loader.WithExtra = true;
+							loader.WithUI = true;
+
+							// Config form add private extension
+							if (ser != null)
+								 foreach (string exension in ser.Modules)
+									loader.AddPrivateExtension(exension);
+	
+							loader.Load();
+							// Called after Load, so the extensions just loaded are treated as the
+							// installation.
+							loader.UseCurrentDllsAsInstallation(false);
+							loader.Run();
+						}
+						else
+							BusinessExplorerForm.Main(args);
+				}
+		}
+}

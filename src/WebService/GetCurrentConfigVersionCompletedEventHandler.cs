@@ -1,0 +1,5 @@
+namespace ZendeLor.WebService {
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
+    public delegate void GetCurrentConfigVersionCompletedEventHandler(object sender, GetCurrentConfigVersionCompletedEventArgs e);
+}
