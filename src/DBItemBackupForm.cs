@@ -529,7 +529,7 @@ namespace ZendeLor
                       log.WriteLine("Aktualizacja wskaźników bazy '{0}' niemożliwa. Brak uprawnień operatora bazy do tej czynności", dbItem.Name);
                       continue;
                     }
-                    Config.CfgManager cfgManager = new Config.CfgManager(session);
+                    Mirivio.Config.CfgManager cfgManager = new Mirivio.Config.CfgManager(session);
                     // Every file is applied inside one transaction. If any file fails, Commit is
                     // never reached and the database is logged as failed.
                     using (ITransaction trans = session.Logout(true))
@@ -639,7 +639,7 @@ namespace ZendeLor
         {
           using (ITransaction trans = session.Logout(true))
           {
-            DBItemsManagerConfig config = Business.Db.BusinessModule.GetInstance(session).Config.DBItemsManager;
+            DBItemsManagerConfig config = Mirivio.Business.Db.BusinessModule.GetInstance(session).Config.DBItemsManager;
             string oldMaster = config.MasterDatabaseName;
             config.MasterDatabaseName = ((SqlDatabase)dbItem.Session.Login.Database).DatabaseName;
             log.WriteLine("Podłączanie do bazy '{0}': Wskazanie na bazę master zmieniono z '{1}' na '{2}'",

@@ -44,10 +44,14 @@ namespace ZendeLor
 								 foreach (string exension in ser.Modules)
 									loader.AddPrivateExtension(exension);
 	
+							SplashForm splash = new SplashForm();
+							splash.Show();
+							splash.Update();
 							loader.Load();
 							// Called after Load, so the extensions just loaded are treated as the
 							// installation.
 							loader.UseCurrentDllsAsInstallation(false);
+							splash.Close();
 							loader.Run();
 						}
 						else
