@@ -10,7 +10,7 @@ using Xunit;
 namespace ZendeLor.Tests
 {
 	/// <summary>
-	/// Every test runs with HOME in a temporary folder and its own data folder (MIRIVIO_DATA), and
+	/// Every test runs with HOME and XDG_CONFIG_HOME (Mono's ApplicationData) in a temporary folder and its own data folder (MIRIVIO_DATA), and
 	/// reads what the program logs.
 	/// </summary>
 	public abstract class TestBase : IDisposable
@@ -23,7 +23,7 @@ namespace ZendeLor.Tests
 		static TestBase()
 		{
 			Environment.SetEnvironmentVariable("HOME", Home);
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Home, ".config"));
 		}
 
 		protected TestBase()

@@ -137,12 +137,13 @@ namespace Mirivio.Start
 			System.Windows.Forms.Application.Run(form);
 		}
 
-		/// <summary>The private extensions and the assemblies beside the program.</summary>
+		/// <summary>The private extensions and the assemblies beside the program (where they were
+		/// loaded from, when shadow copied).</summary>
 		public static string[] GetLoadedExtensions()
 		{
 			string folder = Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory).TrimEnd(Path.DirectorySeparatorChar);
 			return AppDomain.CurrentDomain.GetAssemblies()
-				.Where(a => privateExtensions.Contains(a) || !a.IsDynamic && Path.GetDirectoryName(a.Location) == folder)
+				.Where(a => privateExtensions.Contains(a) || !a.IsDynamic && Path.GetDirectoryName(new Uri(a.CodeBase).LocalPath) == folder)
 				.Select(a => a.GetName().Name).ToArray();
 		}
 	}
