@@ -7,6 +7,7 @@ using System.IO;
 using System.Xml;
 using Mirivio.Business;
 using Mirivio.Business.App;
+using Mirivio.Business.Db;
 using Mirivio.Tools;
 
 namespace Mirivio.Business.Db
@@ -171,13 +172,21 @@ namespace Mirivio.Business.Db
 		public ModuleConfig Config { get; private set; }
 	}
 
-	public class SystemInfos
+	/// <summary>Values read from and written to the session's database.</summary>
+	public abstract class SessionValues
 	{
-		private readonly Session session;
+		protected readonly Session session;
 
-		internal SystemInfos(Session session)
+		internal SessionValues(Session session)
 		{
 			this.session = session;
+		}
+	}
+
+	public class SystemInfos : SessionValues
+	{
+		internal SystemInfos(Session session) : base(session)
+		{
 		}
 
 		/// <summary>Stored joined with ';'; null when not stored.</summary>
@@ -204,13 +213,10 @@ namespace Mirivio.Business.Db
 		public DBItemsManagerConfig DBItemsManager { get; private set; }
 	}
 
-	public class AuthorizationConfig
+	public class AuthorizationConfig : SessionValues
 	{
-		private readonly Session session;
-
-		internal AuthorizationConfig(Session session)
+		internal AuthorizationConfig(Session session) : base(session)
 		{
-			this.session = session;
 		}
 
 		public bool UseEntitle
@@ -225,13 +231,10 @@ namespace Mirivio.Business.Db
 		}
 	}
 
-	public class DBItemsManagerConfig
+	public class DBItemsManagerConfig : SessionValues
 	{
-		private readonly Session session;
-
-		internal DBItemsManagerConfig(Session session)
+		internal DBItemsManagerConfig(Session session) : base(session)
 		{
-			this.session = session;
 		}
 
 		public string MasterDatabaseName
@@ -256,13 +259,10 @@ namespace Mirivio.Business.Db
 
 namespace Mirivio.Config
 {
-	public class CfgManager
+	public class CfgManager : SessionValues
 	{
-		private readonly Session session;
-
-		public CfgManager(Session session)
+		public CfgManager(Session session) : base(session)
 		{
-			this.session = session;
 		}
 
 		/// <summary>
