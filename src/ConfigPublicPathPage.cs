@@ -632,11 +632,11 @@ namespace ZendeLor
 
 		private void checkRemoteUX_CheckedChanged(object sender, EventArgs e)
 		{
-			// Applied to the main form at once, and saved only outside EditValue loading.
+			// Applied to the main form at once, and saved only outside the constructor and EditValue loading.
 			FormsTools.TerminalServerSession = !checkRemoteUX.Checked;
 			FormsTools.MainForm.Refresh();
 
-			if (!loading)
+			if (!loading && !this.isLoading)
 			{
 				Mirivio.Business.Forms.Core.Application.Instance.Settings.SetValue<bool>("RemoteUXConfiguration", checkRemoteUX.Checked);
 				Mirivio.Business.Forms.Core.Application.Instance.Settings.Save();

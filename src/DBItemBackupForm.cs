@@ -523,7 +523,7 @@ namespace ZendeLor
                   {
                     // Each database has its own operator, so the right is checked here as well as
                     // in IsVisibleAktualizujWskazniki. The continue still disposes the session
-                    // through the finally block.
+                    // and its login through the finally block.
                     if (session.Login.CurrentRole[typeof(Login), "Weryfikacja wskaźników i wersji"] != AccessRights.ReadWriteDelete)
                     {
                       log.WriteLine("Aktualizacja wskaźników bazy '{0}' niemożliwa. Brak uprawnień operatora bazy do tej czynności", dbItem.Name);
@@ -550,6 +550,7 @@ namespace ZendeLor
                   finally
                   {
                     session.Dispose();
+                    session.Login.Dispose();
                   }
                 }
               }
