@@ -16,33 +16,33 @@ namespace ZendeLor
 				[STAThread]
 				public static void Main(string[] args)
 				{
-						var ser = Serialize.Load(false, false);
+						var serialize = Serialize.Load(false, false);
 						// Introduction of the newer interface is shown once; the flag is saved so
 						// it is skipped later.
-						if (ser != null && !ser.NewMainWindow)
+						if (serialize != null && !serialize.NewMainWindow)
 						{
 							using (NewUIForm form = new NewUIForm())
 								form.ShowDialog();
-							ser.NewMainWindow = true;
-							ser.Save();
+							serialize.NewMainWindow = true;
+							serialize.Save();
 						}
 
-						string noParam = Path.Combine(Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath),
+						string olderUIFile = Path.Combine(Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath),
 							"Older UI.txt");
 
 						// Placing this file beside the executable switches startup to the older
 						// interface.
-						if (!File.Exists(noParam))
+						if (!File.Exists(olderUIFile))
 						{
 							// the new startup code
 							Loader loader = new Loader();
 							loader.WithExtra = true;
 							loader.WithUI = true;
 
-							// Config form add private extension
-							if (ser != null)
-								 foreach (string exension in ser.Modules)
-									loader.AddPrivateExtension(exension);
+							// Private extensions listed in the saved settings
+							if (serialize != null)
+								 foreach (string extension in serialize.Modules)
+									loader.AddPrivateExtension(extension);
 	
 							SplashForm splash = new SplashForm();
 							splash.Show();
