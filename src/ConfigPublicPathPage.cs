@@ -32,7 +32,7 @@ namespace ZendeLor
 		private System.Windows.Forms.FolderBrowserDialog folderBrowserDialog;
 		private System.Windows.Forms.Button buttonDefault;
 		private Mirivio.Forms.Controls.Divider divider2;
-		private System.Windows.Forms.CheckBox checkConfimExit;
+		private System.Windows.Forms.CheckBox checkConfirmExit;
 		private System.Windows.Forms.CheckBox checkDatabaseConfig;
 		private System.Windows.Forms.RadioButton radioDatabase;
 		private Mirivio.Forms.Controls.Divider divider3;
@@ -52,12 +52,12 @@ namespace ZendeLor
 
 		/// <summary>
 		/// Guards the database writes in Save and the remote display setting while EditValue fills
-		/// the controls; isLoading only covers the constructor.
+		/// the controls; initializing only covers the constructor.
 		/// </summary>
 		private bool loading;
 
-		// Is loading
-		private bool isLoading = true;
+		// Set while the constructor fills the controls
+		private bool initializing = true;
 
 		public ConfigPublicPathPage()
 		{
@@ -82,13 +82,13 @@ namespace ZendeLor
       // Inverted on purpose: the box means improved remote display, which is on when FormsTools
       // does not treat the session as a terminal server session.
       checkRemoteUX.Checked = !FormsTools.TerminalServerSession;
-      checkConfimExit.Checked = BusinessExplorerForm.serialize.ConfirmExit;
+      checkConfirmExit.Checked = BusinessExplorerForm.serialize.ConfirmExit;
 			checkDatabaseConfig.Checked = BusinessExplorerForm.serialize.DatabaseConfiguration;
 			checkNewMainWindow.Checked = BusinessExplorerForm.serialize.NewMainWindow;
 
 			// Cleared last so the handlers fired by the assignments above update in-memory state
 			// but do not write settings back.
-			isLoading = false;
+			initializing = false;
 		}
 
 		/// <summary>
@@ -125,7 +125,7 @@ namespace ZendeLor
 			this.folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
 			this.buttonDefault = new System.Windows.Forms.Button();
 			this.divider2 = new Mirivio.Forms.Controls.Divider();
-			this.checkConfimExit = new System.Windows.Forms.CheckBox();
+			this.checkConfirmExit = new System.Windows.Forms.CheckBox();
 			this.checkDatabaseConfig = new System.Windows.Forms.CheckBox();
 			this.radioDatabase = new System.Windows.Forms.RadioButton();
 			this.divider3 = new Mirivio.Forms.Controls.Divider();
@@ -251,15 +251,15 @@ namespace ZendeLor
 			this.divider2.TabIndex = 19;
 			this.divider2.Text = "Potwierdzenia";
 			// 
-			// checkConfimExit
+			// checkConfirmExit
 			// 
-			this.checkConfimExit.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.checkConfimExit.Location = new System.Drawing.Point(12, 528);
-			this.checkConfimExit.Name = "checkConfimExit";
-			this.checkConfimExit.Size = new System.Drawing.Size(212, 24);
-			this.checkConfimExit.TabIndex = 20;
-			this.checkConfimExit.Text = "Potwierdzaj zamknięcie programu";
-			this.checkConfimExit.CheckedChanged += new System.EventHandler(this.checkConfimExit_CheckedChanged);
+			this.checkConfirmExit.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.checkConfirmExit.Location = new System.Drawing.Point(12, 528);
+			this.checkConfirmExit.Name = "checkConfirmExit";
+			this.checkConfirmExit.Size = new System.Drawing.Size(212, 24);
+			this.checkConfirmExit.TabIndex = 20;
+			this.checkConfirmExit.Text = "Potwierdzaj zamknięcie programu";
+			this.checkConfirmExit.CheckedChanged += new System.EventHandler(this.checkConfirmExit_CheckedChanged);
 			// 
 			// checkDatabaseConfig
 			// 
@@ -392,7 +392,7 @@ namespace ZendeLor
 			this.Controls.Add(this.checkDatabaseConfig);
 			this.Controls.Add(this.checkWeryfikujRoz);
 			this.Controls.Add(this.checkEntitle);
-			this.Controls.Add(this.checkConfimExit);
+			this.Controls.Add(this.checkConfirmExit);
 			this.Controls.Add(this.buttonDefault);
 			this.Controls.Add(this.labelInfo);
 			this.Controls.Add(this.linkLocal);
@@ -439,7 +439,7 @@ namespace ZendeLor
 
       FileStorageProvider.Mode = mode;
 
-			if (!this.isLoading)
+			if (!this.initializing)
 			{
 		    ApplicationSettings settings = Mirivio.Business.Forms.Core.Application.Instance.Settings;
 			  settings.SetValue<FileStorageMode>("StorageMode", mode);
@@ -509,7 +509,7 @@ namespace ZendeLor
 			// Runs on every keystroke, so each character typed outside loading saves the settings
 			// file.
 			FileStorageProvider.PublicFolder = textGlobalPath.Text;
-			if (!this.isLoading)
+			if (!this.initializing)
 			{
 		    ApplicationSettings settings = Mirivio.Business.Forms.Core.Application.Instance.Settings;
 			  settings.SetValue<string>("StorageFolder", FileStorageProvider.PublicFolder);
@@ -548,24 +548,22 @@ namespace ZendeLor
 	    // recursion.
 	    CoreTools.CreateDirectory(trg);
 
-			string[] files = Directory.GetFiles(src);
-			foreach(string file in files)
+			foreach(string file in Directory.GetFiles(src))
 			{
 				File.Copy(file, Path.Combine(trg, Path.GetFileName(file)), true);
 			}
-			string[] dirs = Directory.GetDirectories(src);
-			foreach(string dir in dirs)
+			foreach(string dir in Directory.GetDirectories(src))
 			{
 				copyFiles(dir, Path.Combine(trg, Path.GetFileName(dir)));
 			}
 		}
 
-		private void checkConfimExit_CheckedChanged(object sender, System.EventArgs e)
+		private void checkConfirmExit_CheckedChanged(object sender, System.EventArgs e)
 		{
-			BusinessExplorerForm.serialize.ConfirmExit = checkConfimExit.Checked;
-			if (!this.isLoading)
+			BusinessExplorerForm.serialize.ConfirmExit = checkConfirmExit.Checked;
+			if (!this.initializing)
 			{
-        Mirivio.Business.Forms.Core.Application.Instance.Settings.SetValue<bool>("ConfirmExit", checkConfimExit.Checked);
+        Mirivio.Business.Forms.Core.Application.Instance.Settings.SetValue<bool>("ConfirmExit", checkConfirmExit.Checked);
         Mirivio.Business.Forms.Core.Application.Instance.Settings.Save();
 			}
 		}
@@ -573,7 +571,7 @@ namespace ZendeLor
 		private void checkDatabaseConfig_CheckedChanged(object sender, System.EventArgs e)
 		{
 			BusinessExplorerForm.serialize.DatabaseConfiguration = checkDatabaseConfig.Checked;
-			if (!this.isLoading)
+			if (!this.initializing)
 			{
 				Mirivio.Business.Forms.Core.Application.Instance.Settings.SetValue<bool>("DatabaseConfiguration", checkDatabaseConfig.Checked);
 				Mirivio.Business.Forms.Core.Application.Instance.Settings.Save();
@@ -636,7 +634,7 @@ namespace ZendeLor
 			FormsTools.TerminalServerSession = !checkRemoteUX.Checked;
 			FormsTools.MainForm.Refresh();
 
-			if (!loading && !this.isLoading)
+			if (!loading && !this.initializing)
 			{
 				Mirivio.Business.Forms.Core.Application.Instance.Settings.SetValue<bool>("RemoteUXConfiguration", checkRemoteUX.Checked);
 				Mirivio.Business.Forms.Core.Application.Instance.Settings.Save();

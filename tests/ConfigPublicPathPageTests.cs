@@ -34,7 +34,7 @@ namespace ZendeLor.Tests
 				Find<RadioButton>(window, "radioDefaultPublic").Checked = true;
 				Assert.True(Find<TextBox>(window, "textGlobalPath").Enabled);
 				Assert.StartsWith("Każdy użytkownik na każdym komputerze posiada swoje ustawienia prywatne", Find<Label>(window, "labelInfo").Text);
-				Find<CheckBox>(window, "checkConfimExit").Checked = true;
+				Find<CheckBox>(window, "checkConfirmExit").Checked = true;
 			}
 			string settings = File.ReadAllText(Path.Combine(Local, "Settings.cfg"));
 			Assert.Contains("StorageMode=DefaultPublic\n", settings);
@@ -42,7 +42,7 @@ namespace ZendeLor.Tests
 			using (Form window = Show())
 			{
 				Assert.True(Find<RadioButton>(window, "radioDefaultPublic").Checked);
-				Assert.True(Find<CheckBox>(window, "checkConfimExit").Checked);
+				Assert.True(Find<CheckBox>(window, "checkConfirmExit").Checked);
 			}
 		}
 
