@@ -335,10 +335,10 @@ namespace ZendeLor
       bool errors = false;
 
       // parametry dla menu dialogowego
-      bool confirmv2 = true;
-      bool confirmv1 = true;
-      bool confirmedAllv2 = false;
-      bool confirmedAllv1 = false;
+      bool confirmUpdate = true;
+      bool confirmConversion = true;
+      bool askedDefaultUpdate = false;
+      bool askedDefaultConversion = false;
 
       using (WaitCursor cursor = new WaitCursor())
       {
@@ -390,26 +390,26 @@ namespace ZendeLor
               // default" question. Answering Yes there stops the per-database prompt for later
               // databases of that kind. States other than Greater and Standalone get neither
               // prompt.
-              if (confirmv2 && vstate == VersionState.Greater || confirmv1 && vstate == VersionState.Standalone)
+              if (confirmUpdate && vstate == VersionState.Greater || confirmConversion && vstate == VersionState.Standalone)
               {
                 if (MessageBox.Show(message, caption, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
                   continue;
               }
 
               // pytanie o domyślne potwierdzenie wykonania konwersji bez uprzedzania
-              if (!confirmedAllv2 && vstate == VersionState.Greater || !confirmedAllv1 && vstate == VersionState.Standalone)
+              if (!askedDefaultUpdate && vstate == VersionState.Greater || !askedDefaultConversion && vstate == VersionState.Standalone)
               {
                 if (MessageBox.Show("Czy domyślnie wykonywać każdą operację tego typu?", caption, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
                 {
                   if (vstate == VersionState.Greater)
-                    confirmv2 = false;
+                    confirmUpdate = false;
                   if (vstate == VersionState.Standalone)
-                    confirmv1 = false;
+                    confirmConversion = false;
                 }
                 if (vstate == VersionState.Greater)
-                  confirmedAllv2 = true;
+                  askedDefaultUpdate = true;
                 if (vstate == VersionState.Standalone)
-                  confirmedAllv1 = true;
+                  askedDefaultConversion = true;
               }
 
               using (Progress progress = new Progress(true, false, caption + dbItem.Name))
@@ -538,9 +538,7 @@ namespace ZendeLor
                       {
                         System.Diagnostics.Trace.Write("Aktualizacja ustawień '" + sFile + "' bazy " + dbItem.Name + " ...", "Progress");
 
-                        System.Xml.XmlNode nXmls = service.GetConfigFile(sFile);
-                        System.Xml.XmlNodeReader xmlReader = new System.Xml.XmlNodeReader(nXmls);
-                        cfgManager.UpdateDB(localConfigVersion, xmlReader);
+                        cfgManager.UpdateDB(localConfigVersion, new System.Xml.XmlNodeReader(service.GetConfigFile(sFile)));
 
                       }
                       trans.Commit();
